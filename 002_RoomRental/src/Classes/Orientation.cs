@@ -1,0 +1,10 @@
+namespace RoomRental.Classes
+{
+    enum Orientation
+    {
+        North = 0,
+        East = 1,
+        South = 2,
+        West = 3,
+    }
+}

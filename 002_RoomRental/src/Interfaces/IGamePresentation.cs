@@ -1,0 +1,7 @@
+namespace RoomRental.Interfaces
+{
+    interface IGamePresentation
+    {
+        bool Visible { get; set; }
+    }
+}
