@@ -85,7 +85,7 @@ namespace ObnoRen.Input
         /// </summary>
         public void Update()
         {
-            for (PlayerIndex i = 0; i <= PlayerIndex.Three; i++)
+            for (PlayerIndex i = 0; i <= PlayerIndex.Four; i++)
             {
                 // The old current state must be copied into last before it is overwritten. In the
                 // other order, last would equal current, and no press would ever count as new.
@@ -126,8 +126,7 @@ namespace ObnoRen.Input
         /// <summary>
         /// A stick direction counts as new when its axis crosses 0.5 away from center in this
         /// frame. For example, Left.Y going from 0.3 to 0.8 returns true for LeftThumbstickUp, but
-        /// the next frame at 0.9 (last 0.8) returns false. Because the last-frame test is strict,
-        /// going from exactly 0.5 to 0.6 is not counted.
+        /// the next frame at 0.9 (last 0.8) returns false.
         /// </summary>
         public bool IsNewThumbStickPress(Buttons thumbStick, PlayerIndex? controllingPlayer)
         {
@@ -139,37 +138,37 @@ namespace ObnoRen.Input
                 {
                     case Buttons.LeftThumbstickUp:
                         return (CurrentGamepadStates[ControllingPlayer].ThumbSticks.Left.Y > 0.5 &&
-                            LastGamepadStates[ControllingPlayer].ThumbSticks.Left.Y < 0.5);
+                            LastGamepadStates[ControllingPlayer].ThumbSticks.Left.Y <= 0.5);
 
                     case Buttons.LeftThumbstickDown:
                         // The down and left cases mirror the up and right ones at -0.5. The stick
-                        // must go below -0.5 now and have been above it last frame.
+                        // must go below -0.5 now and have been at or above it last frame.
                         return (CurrentGamepadStates[ControllingPlayer].ThumbSticks.Left.Y < -0.5 &&
-                            LastGamepadStates[ControllingPlayer].ThumbSticks.Left.Y > -0.5);
+                            LastGamepadStates[ControllingPlayer].ThumbSticks.Left.Y >= -0.5);
 
                     case Buttons.LeftThumbstickRight:
                         return (CurrentGamepadStates[ControllingPlayer].ThumbSticks.Left.X > 0.5 &&
-                            LastGamepadStates[ControllingPlayer].ThumbSticks.Left.X < 0.5);
+                            LastGamepadStates[ControllingPlayer].ThumbSticks.Left.X <= 0.5);
 
                     case Buttons.LeftThumbstickLeft:
                         return (CurrentGamepadStates[ControllingPlayer].ThumbSticks.Left.X < -0.5 &&
-                            LastGamepadStates[ControllingPlayer].ThumbSticks.Left.X > -0.5);
+                            LastGamepadStates[ControllingPlayer].ThumbSticks.Left.X >= -0.5);
 
                     case Buttons.RightThumbstickUp:
                         return (CurrentGamepadStates[ControllingPlayer].ThumbSticks.Right.Y > 0.5 &&
-                            LastGamepadStates[ControllingPlayer].ThumbSticks.Right.Y < 0.5);
+                            LastGamepadStates[ControllingPlayer].ThumbSticks.Right.Y <= 0.5);
 
                     case Buttons.RightThumbstickDown:
                         return (CurrentGamepadStates[ControllingPlayer].ThumbSticks.Right.Y < -0.5 &&
-                            LastGamepadStates[ControllingPlayer].ThumbSticks.Right.Y > -0.5);
+                            LastGamepadStates[ControllingPlayer].ThumbSticks.Right.Y >= -0.5);
 
                     case Buttons.RightThumbstickLeft:
                         return (CurrentGamepadStates[ControllingPlayer].ThumbSticks.Right.X < -0.5 &&
-                            LastGamepadStates[ControllingPlayer].ThumbSticks.Right.X > -0.5);
+                            LastGamepadStates[ControllingPlayer].ThumbSticks.Right.X >= -0.5);
 
                     case Buttons.RightThumbstickRight:
                         return (CurrentGamepadStates[ControllingPlayer].ThumbSticks.Right.X > 0.5 &&
-                            LastGamepadStates[ControllingPlayer].ThumbSticks.Right.X < 0.5);
+                            LastGamepadStates[ControllingPlayer].ThumbSticks.Right.X <= 0.5);
 
                     default:
                         // Any button that is not one of the eight stick directions, such as

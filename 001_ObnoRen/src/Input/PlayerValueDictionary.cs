@@ -14,7 +14,7 @@ namespace ObnoRen.Input
         public PlayerValueDictionary()
             : base((int)PlayerIndex.Four)
         {
-            for (PlayerIndex playerIndex = 0; playerIndex <= PlayerIndex.Three; ++playerIndex)
+            for (PlayerIndex playerIndex = 0; playerIndex <= PlayerIndex.Four; ++playerIndex)
             {
                 // For a struct such as GamePadState, new T() is the all-default value.
                 base.Add(playerIndex, (typeof(T) != typeof(string))

@@ -179,11 +179,11 @@ namespace RoomRental.Screens {
 		/// </summary>
 		private void LoadTextures() {
 			floorTexture = content.Load<Texture2D>(@"Textures\Concrete");
-			sandBoxTexture = content.Load<Texture2D>(@"textures\Grass");
+			sandBoxTexture = content.Load<Texture2D>(@"Textures\Grass");
 			wallTexture = content.Load<Texture2D>(@"Textures\Wall00");
-			wallpaperTexture = content.Load<Texture2D>(@"textures\paper");
-			woodenFloorTexture = content.Load<Texture2D>(@"textures\woodenfloor");
-			bonusTexture = content.Load<Texture2D>(@"textures\Bonus10");
+			wallpaperTexture = content.Load<Texture2D>(@"Textures\paper");
+			woodenFloorTexture = content.Load<Texture2D>(@"Textures\woodenfloor");
+			bonusTexture = content.Load<Texture2D>(@"Textures\Bonus10");
 			doublerTexture = content.Load<Texture2D>(@"Textures\Doubler");
 		}
 

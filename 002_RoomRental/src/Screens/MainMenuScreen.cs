@@ -4,7 +4,6 @@ using System.Linq;
 using ObnoRen.Menu;
 using ObnoRen.Input;
 using Microsoft.Xna.Framework;
-using ObnoRen.Input.NetworkMessages;
 using Microsoft.Xna.Framework.GamerServices;
 using RoomRental.GameComponents;
 using ObnoRen.Storage;

@@ -1,0 +1,33 @@
+#region Using Statements
+using Microsoft.Xna.Framework;
+using ObnoRen.Menu;
+using RoomRental.GameComponents;
+using RoomRental.Screens;
+#endregion
+
+namespace RoomRental
+{
+    /// <summary>
+    /// The game: a screen manager with the background and the main menu, and the game options
+    /// that register themselves as the IGameOptions service.
+    /// </summary>
+    class RoomRentalGame : Game
+    {
+        GraphicsDeviceManager graphics;
+
+        public RoomRentalGame()
+        {
+            graphics = new GraphicsDeviceManager(this);
+            graphics.PreferredBackBufferWidth = 1280;
+            graphics.PreferredBackBufferHeight = 720;
+            Content.RootDirectory = "Content";
+
+            ScreenManager screenManager = new ScreenManager(this);
+            Components.Add(screenManager);
+            Components.Add(new GameOptions(this));
+
+            screenManager.AddScreen(new BackgroundScreen());
+            screenManager.AddScreen(new MainMenuScreen());
+        }
+    }
+}
