@@ -29,5 +29,14 @@ namespace RoomRental
             screenManager.AddScreen(new BackgroundScreen());
             screenManager.AddScreen(new MainMenuScreen());
         }
+
+        /// <summary>
+        /// Clears the back buffer and its depth before the screens draw: the board clears only its colour.
+        /// </summary>
+        protected override void Draw(GameTime gameTime)
+        {
+            GraphicsDevice.Clear(Color.Black);
+            base.Draw(gameTime);
+        }
     }
 }
