@@ -86,7 +86,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         Matrix Projection { get; set; }
     }
 
-    public sealed class AvatarRenderer : IAvatarRenderer, IDisposable
+    public sealed class AvatarRenderer : IAvatarRenderer
     {
         public AvatarRenderer(AvatarDescription description)
         {
@@ -98,18 +98,16 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public Matrix Projection { get; set; }
 
-        public bool IsDisposed { get; private set; }
+        public bool IsDisposed
+        {
+            get { return false; }
+        }
 
         /// <summary>
         /// Draws nothing: there is no avatar renderer here.
         /// </summary>
         public void Draw(IList<Matrix> bones, AvatarExpression expression)
         {
-        }
-
-        public void Dispose()
-        {
-            IsDisposed = true;
         }
     }
 
@@ -123,7 +121,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public TimeSpan Length { get; private set; }
 
-        public TimeSpan CurrentPosition { get; set; }
+        public TimeSpan CurrentPosition { get; private set; }
 
         public ReadOnlyCollection<Matrix> BoneTransforms { get; private set; }
 

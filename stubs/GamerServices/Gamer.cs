@@ -56,13 +56,5 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class GuideAlreadyVisibleException : Exception
     {
-        public GuideAlreadyVisibleException()
-        {
-        }
-
-        public GuideAlreadyVisibleException(string message)
-            : base(message)
-        {
-        }
     }
 }
