@@ -106,7 +106,7 @@ namespace ObnoRen.Menu
                 Vector2 entryPosition = position;
                 if (menuEntry.RightAlign)
                 {
-                    entryPosition.X = safeArea.Right - font.MeasureString(menuEntry.Text).X + slide;
+                    entryPosition.X = safeArea.Right - font.MeasureString(menuEntry.Text + " ").X + slide;
                 }
 
                 menuEntry.Draw(this, entryPosition, i == SelectedEntry, gameTime);
