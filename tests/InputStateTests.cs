@@ -28,12 +28,15 @@ namespace RoomRental.Tests
         public void KeyHeldTwoFramesIsNewOnlyOnTheFirst()
         {
             InputState input = new InputState();
-            input.CurrentKeyboardStates[PlayerIndex.Three] = new KeyboardState(Keys.Enter);
+            input.CurrentKeyboardStates[PlayerIndex.Four] = new KeyboardState(Keys.Enter);
 
             Assert.True(input.IsMenuSelect(null));
-            Assert.Equal(PlayerIndex.Three, input.ControllingPlayer);
+            Assert.Equal(PlayerIndex.Four, input.ControllingPlayer);
 
-            input.LastKeyboardStates[PlayerIndex.Three] = input.CurrentKeyboardStates[PlayerIndex.Three];
+            // The next frame's Update keeps this one as the last state, for player Four too.
+            input.Update();
+            Assert.True(input.LastKeyboardStates[PlayerIndex.Four].IsKeyDown(Keys.Enter));
+            input.CurrentKeyboardStates[PlayerIndex.Four] = new KeyboardState(Keys.Enter);
             Assert.False(input.IsMenuSelect(null));
         }
 

@@ -96,6 +96,18 @@ namespace RoomRental.Tests
                 MainMenuScreen menu = Assert.IsType<MainMenuScreen>(driver.Screens[1]);
                 Assert.Equal("Room Rental", menu.MenuTitle);
             }
+
+            // A corrupt options file keeps the defaults, and the file is closed again.
+            string root = Directory.CreateTempSubdirectory("roomrental").FullName;
+            string file = Path.Combine(root, "RoomRental", "options.sav");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<RoomRentalSaveInfo><Width>");
+            using (GameDriver driver = new GameDriver(root))
+            {
+                Assert.IsType<MainMenuScreen>(driver.Top);
+                Assert.Equal(3, SaveInfo(driver).Width);
+                File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            }
         }
 
         [Fact]

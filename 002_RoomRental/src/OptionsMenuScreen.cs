@@ -214,7 +214,7 @@ namespace RoomRental
             base.Draw(gameTime);
             int w = 1280 * 4 / 8;
 
-            SpriteBatch spriteBatch = new SpriteBatch(ScreenManager.GraphicsDevice);
+            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             spriteBatch.Begin();
             if (Lobby)
@@ -346,7 +346,7 @@ namespace RoomRental
         {
             base.LoadContent();
             
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            ContentManager content = ScreenManager.Game.Content;
 
             gameOptions = ((IGameOptions)ScreenManager.Game.Services.GetService(typeof(IGameOptions)));
 
@@ -466,7 +466,9 @@ namespace RoomRental
                         }
                         catch (GuideAlreadyVisibleException)
                         {
-                            success = true;
+                            MessageBoxScreen errorMemory = new MessageBoxScreen(Resources.ErrorMemoryUnit);
+                            ScreenManager.AddScreen(errorMemory, ControllingPlayer);
+                            success = false;
                         }
                         catch (Exception)
                         {
@@ -513,11 +515,13 @@ namespace RoomRental
         {
             if (storageDevice != null)
             {
+                StorageContainer container = null;
+                Stream stream = null;
                 try
                 {
                     IAsyncResult aResult = storageDevice.BeginOpenContainer("RoomRental", null, null);
                     aResult.AsyncWaitHandle.WaitOne();
-                    StorageContainer container = storageDevice.EndOpenContainer(aResult);
+                    container = storageDevice.EndOpenContainer(aResult);
                     aResult.AsyncWaitHandle.Close();
 
                     // Check to see whether the save exists.
@@ -526,7 +530,7 @@ namespace RoomRental
                         container.DeleteFile("options.sav");
 
                     //Create a new file
-                    Stream stream = container.CreateFile("options.sav");
+                    stream = container.CreateFile("options.sav");
 
                     //Create a new file and convert object into xml and write to file
                     System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(RoomRentalSaveInfo));
@@ -541,6 +545,10 @@ namespace RoomRental
                 }
                 catch (Exception)
                 {
+                    if (stream != null)
+                        stream.Close();
+                    if (container != null)
+                        container.Dispose();
                     MessageBoxScreen errorMemory = new MessageBoxScreen("Error with memory unit. Saving options aborted.");
                     errorMemory.ShowOnlyOk = true;
                     ScreenManager.AddScreen(errorMemory, ControllingPlayer);
@@ -597,13 +605,21 @@ namespace RoomRental
             }
                       
             Stream stream = container.OpenFile("options.sav", FileMode.Open);
+            try
+            {
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(RoomRentalSaveInfo));
 
-            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(RoomRentalSaveInfo));
-
-            gameOptions.SaveInfo = (RoomRentalSaveInfo)serializer.Deserialize(stream);
-
-            stream.Close();
-            container.Dispose();
+                gameOptions.SaveInfo = (RoomRentalSaveInfo)serializer.Deserialize(stream);
+            }
+            // A corrupt or older file keeps the current options.
+            catch (InvalidOperationException)
+            {
+            }
+            finally
+            {
+                stream.Close();
+                container.Dispose();
+            }
         }
         #endregion
 

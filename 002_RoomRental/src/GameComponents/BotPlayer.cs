@@ -212,7 +212,7 @@ namespace RoomRental.GameComponents
             foreach (Turn turn in posibleTurns)
             {
                 GameState clonestate = (GameState)gameState.Clone();
-                clonestate.ExecuteTurn(turn);
+                int points = clonestate.ExecuteTurn(turn);
                 if (clonestate.EndGame == false)
                 {
                     if (depth < 3)
@@ -224,9 +224,9 @@ namespace RoomRental.GameComponents
                             if (currentplayer == gameState.Players[index])
                                 player = index;
                         }
-                        if (gameState.Players[player].Score > bestscore)
+                        if (gameState.Players[player].Score + points > bestscore)
                         {
-                            bestscore = gameState.Players[player].Score;
+                            bestscore = gameState.Players[player].Score + points;
                             bestturn = turn;
                         }
                     }

@@ -220,6 +220,7 @@ namespace RoomRental.Screens {
 					avatars[i].Renderer = new AvatarRenderer(avatars[i].Description);
 					Stream mystream = Gamer.SignedInGamers[index].GetProfile().GetGamerPicture();
 					this.ScreenManager.PlayerTexture[i] = Texture2D.FromStream(this.ScreenManager.GraphicsDevice, mystream);
+					mystream.Close();
 				}
 				if (!gameState.Players[i].SignedIn) {
 					if (wasSignedIn) {
@@ -299,6 +300,10 @@ namespace RoomRental.Screens {
 		/// Unload graphics content used by the game.
 		/// </summary>
 		public override void UnloadContent() {
+			wallVertexBuffer.Dispose();
+			floorVertexBuffer.Dispose();
+			basicEffect.Dispose();
+			this.ScreenManager.Game.Components.Remove(camera);
 		}
 
 		#endregion Initialization
@@ -492,7 +497,7 @@ namespace RoomRental.Screens {
 		/// Draws the HUD on the screen.
 		/// </summary>
 		void DrawHud(GameTime gameTime) {
-			SpriteBatch spriteBatch = new SpriteBatch(this.ScreenManager.GraphicsDevice);
+			SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
 			Viewport viewport = this.ScreenManager.GraphicsDevice.Viewport;
 			spriteBatch.Begin();
 			int playerCount = gameState.Players.GetLength(0);
@@ -563,7 +568,7 @@ namespace RoomRental.Screens {
 		private void DrawCube(Texture2D texture, Matrix worldMatrix, Color color, VertexDeclaration vertexDeclaration, VertexBuffer vertexBuffer) {
 			InitGraphicDevice(vertexDeclaration, vertexBuffer);
 			InitBasicEffect(texture, ref worldMatrix, ref color);
-			DrawPrimitives(0, 36);
+			DrawPrimitives(0, 12);
 		}
 
 		private void DrawFloor(int x, int y, Color color, Texture2D texture) {

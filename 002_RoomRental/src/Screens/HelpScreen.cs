@@ -33,7 +33,7 @@ namespace RoomRental.Screens
 
         public override void LoadContent()
         {
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            ContentManager content = ScreenManager.Game.Content;
             helpFont = content.Load<SpriteFont>(@"Fonts\Help");
         }
 

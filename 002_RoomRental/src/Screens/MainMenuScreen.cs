@@ -78,7 +78,7 @@ namespace RoomRental.Screens
             gameOptions = (GameOptions)ScreenManager.Game.Services.GetService(typeof(IGameOptions));
 
             ContentManager content 
-                = new ContentManager(ScreenManager.Game.Services, "Content");
+                = ScreenManager.Game.Content;
             font = content.Load<SpriteFont>(@"Fonts\MainMenu");
         }
         #endregion
@@ -311,19 +311,27 @@ namespace RoomRental.Screens
 
             // Open the file.
             Stream stream = container.OpenFile(filename, FileMode.Open);
+            try
+            {
+                // Read the sound and volume.
+                XmlSerializer serializer = new XmlSerializer(typeof(RoomRental.Classes.RoomRentalSaveInfo));
 
-            // Read the sound and volume.
-            XmlSerializer serializer = new XmlSerializer(typeof(RoomRental.Classes.RoomRentalSaveInfo));
+                // save the gameOption to service provider from this game component
+                gameOptions.SaveInfo = (RoomRental.Classes.RoomRentalSaveInfo)serializer.Deserialize(stream);
+            }
+            // A corrupt or older file keeps the default options.
+            catch (InvalidOperationException)
+            {
+            }
+            finally
+            {
+                // Close the file.
+                stream.Close();
 
-            // save the gameOption to service provider from this game component
-            gameOptions.SaveInfo = (RoomRental.Classes.RoomRentalSaveInfo)serializer.Deserialize(stream);
-
-            // Close the file.
-            stream.Close();
-
-            // Dispose the container, to commit changes
-            // and release the container.
-            container.Dispose();
+                // Dispose the container, to commit changes
+                // and release the container.
+                container.Dispose();
+            }
         }
         #endregion
     }
