@@ -77,16 +77,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
     }
 
-    public interface IAvatarRenderer
-    {
-        Matrix World { get; set; }
-
-        Matrix View { get; set; }
-
-        Matrix Projection { get; set; }
-    }
-
-    public sealed class AvatarRenderer : IAvatarRenderer
+    public sealed class AvatarRenderer
     {
         public AvatarRenderer(AvatarDescription description)
         {

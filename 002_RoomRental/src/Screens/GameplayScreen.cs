@@ -472,9 +472,9 @@ namespace RoomRental.Screens {
 			for (int i = 0; i < this.playerCount; i++) {
 				float xBorder = -(gameState.BoardState.Width - 1) * 4 + avatars[i].Position.X * 8;
 				float yBorder = -(gameState.BoardState.Height - 1) * 4 + avatars[i].Position.Y * 8;
-				((IAvatarRenderer)avatars[i].Renderer).View = camera.ViewMatrix;
-				((IAvatarRenderer)avatars[i].Renderer).Projection = camera.ProjectionMatrix;
-				((IAvatarRenderer)avatars[i].Renderer).World = Matrix.CreateTranslation(0, 0.1f, 0) * Matrix.CreateScale(5.0f)
+				avatars[i].Renderer.View = camera.ViewMatrix;
+				avatars[i].Renderer.Projection = camera.ProjectionMatrix;
+				avatars[i].Renderer.World = Matrix.CreateTranslation(0, 0.1f, 0) * Matrix.CreateScale(5.0f)
 					* Matrix.CreateRotationY(avatars[i].Rotation) * Matrix.CreateTranslation(xBorder, 0, yBorder)
 					* Matrix.CreateRotationY(yRotation) * Matrix.CreateRotationX(xRotation);
 
