@@ -1,5 +1,5 @@
 /*
- * Drawing helpers: a rectangle's width, and SpriteBatch overloads that take a second colour and
+ * Drawing helpers: SpriteBatch overloads that take a second colour and
  * draw a shadow in it, a little down and to the right, before the item itself.
  */
 using Microsoft.Xna.Framework;
@@ -13,11 +13,6 @@ namespace ObnoRen
         /// How far the shadow lies from the item, in pixels.
         /// </summary>
         const int ShadowOffset = 2;
-
-        public static int GetWidth(this Rectangle rectangle)
-        {
-            return rectangle.Width;
-        }
 
         public static void DrawString(this SpriteBatch spriteBatch, SpriteFont font, string text, Vector2 position,
                                       Color color, Color shadowColor)

@@ -501,8 +501,8 @@ namespace RoomRental.Screens {
 			Viewport viewport = this.ScreenManager.GraphicsDevice.Viewport;
 			spriteBatch.Begin();
 			int playerCount = gameState.Players.GetLength(0);
-			int areWidth = ObnoRen.Extensions.GetWidth(viewport.TitleSafeArea);
-			int areaInterval = areWidth / (playerCount + 1);
+			int areaWidth = viewport.TitleSafeArea.Width;
+			int areaInterval = areaWidth / (playerCount + 1);
 			int textPosition = viewport.TitleSafeArea.Bottom - hudFont.LineSpacing;
 			double factor = gameTime.TotalGameTime.TotalSeconds;
 			float powerUpScale = ((float)System.Math.Sin(factor * 6) + 1) / 2;
