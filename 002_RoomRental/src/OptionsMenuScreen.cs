@@ -167,7 +167,7 @@ namespace RoomRental
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            for (PlayerIndex p = (PlayerIndex)0; p <= PlayerIndex.Three; p++)
+            for (PlayerIndex p = PlayerIndex.One; p <= PlayerIndex.Three; p++)
             {
                 GamePadState gpState = GamePad.GetState(p);
 
@@ -193,7 +193,7 @@ namespace RoomRental
                         }
                 }
             }
-            for (PlayerIndex p = (PlayerIndex)0; p <= PlayerIndex.Three; p++)
+            for (PlayerIndex p = PlayerIndex.One; p <= PlayerIndex.Three; p++)
             {
                 if(GamePad.GetState(p).IsButtonDown(Buttons.Back))
                     for (int i = 0; i < 4; i++)

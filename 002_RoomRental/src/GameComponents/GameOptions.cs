@@ -41,7 +41,7 @@ namespace RoomRental.GameComponents
 
             for (int i = 0; i < 4; i++)
             {
-                playerIndex.Add(5);
+                playerIndex.Add((int)PlayerAI.NotIngame);
             }
         }
 

@@ -189,7 +189,7 @@ namespace RoomRental.Screens {
 
 		private void InitPlayers(int width, int height) {
 			for (int i = 0; i < this.playerCount; i++) {
-				if (gameOptions.PlayerIndex[i] == 5) {
+				if (gameOptions.PlayerIndex[i] == (int)PlayerAI.NotIngame) {
 					gameState.Players[i] = new BotPlayer(difficulty);
 					gameState.Players[i].Color = playerColor[i];
 				} else {
@@ -230,13 +230,13 @@ namespace RoomRental.Screens {
 				}
 			}
 			for (int i = 0; i < (gameOptions.SaveInfo as RoomRentalSaveInfo).Players; i++) {
-				if (gameOptions.PlayerIndex[i] == 5 && !gameState.Players[i].Bot) {
+				if (gameOptions.PlayerIndex[i] == (int)PlayerAI.NotIngame && !gameState.Players[i].Bot) {
 					int score = gameState.Players[i].Score;
 					gameState.Players[i] = new BotPlayer(difficulty);
 					gameState.Players[i].Color = playerColor[i];
 					gameState.Players[i].Score = score;
 				}
-				if (gameOptions.PlayerIndex[i] < 5 && gameState.Players[i].Bot) {
+				if (gameOptions.PlayerIndex[i] < (int)PlayerAI.NotIngame && gameState.Players[i].Bot) {
 					int score = gameState.Players[i].Score;
 					HumanPlayer p = new HumanPlayer(this.ScreenManager.Game, (PlayerIndex)gameOptions.PlayerIndex[i], (gameOptions.SaveInfo as RoomRentalSaveInfo).Width, (gameOptions.SaveInfo as RoomRentalSaveInfo).Height);
 					p.Color = playerColor[i];
