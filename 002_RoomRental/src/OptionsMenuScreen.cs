@@ -348,16 +348,16 @@ namespace RoomRental
             
             ContentManager content = ScreenManager.Game.Content;
 
-            gameOptions = ((IGameOptions)ScreenManager.Game.Services.GetService(typeof(IGameOptions)));
+            gameOptions = (IGameOptions)ScreenManager.Game.Services.GetService(typeof(IGameOptions));
 
             if (gameOptions != null && gameOptions.SaveInfo != null)
             {
                 _width = ((RoomRentalSaveInfo)gameOptions.SaveInfo).Width;
                 _height = ((RoomRentalSaveInfo)gameOptions.SaveInfo).Height;
                 _players = ((RoomRentalSaveInfo)gameOptions.SaveInfo).Players;
-                _vibration = ((RoomRentalSaveInfo)gameOptions.SaveInfo).Vibration;
-                _music = ((RoomRentalSaveInfo)gameOptions.SaveInfo).Music;
-                _soundEffects = ((RoomRentalSaveInfo)gameOptions.SaveInfo).SoundEffects;
+                _vibration = gameOptions.SaveInfo.Vibration;
+                _music = gameOptions.SaveInfo.Music;
+                _soundEffects = gameOptions.SaveInfo.SoundEffects;
                 _ai = ((RoomRentalSaveInfo)gameOptions.SaveInfo).Difficulty;
                 mode = ((RoomRentalSaveInfo)gameOptions.SaveInfo).Mode;
             }
@@ -489,9 +489,9 @@ namespace RoomRental
             ((RoomRentalSaveInfo)gameOptions.SaveInfo).Width = _width;
             ((RoomRentalSaveInfo)gameOptions.SaveInfo).Height = _height;
             ((RoomRentalSaveInfo)gameOptions.SaveInfo).Players = _players;
-            ((RoomRentalSaveInfo)gameOptions.SaveInfo).Vibration = _vibration;
-            ((RoomRentalSaveInfo)gameOptions.SaveInfo).Music = _music;
-            ((RoomRentalSaveInfo)gameOptions.SaveInfo).SoundEffects = _soundEffects;
+            gameOptions.SaveInfo.Vibration = _vibration;
+            gameOptions.SaveInfo.Music = _music;
+            gameOptions.SaveInfo.SoundEffects = _soundEffects;
             ((RoomRentalSaveInfo)gameOptions.SaveInfo).Difficulty = _ai;
             ((RoomRentalSaveInfo)gameOptions.SaveInfo).Mode = mode;
         }

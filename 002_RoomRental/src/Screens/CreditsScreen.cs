@@ -85,7 +85,7 @@ namespace RoomRental.Screens
             Color textColor = new Color(255, 255, 192, (int)TransitionAlpha);
 
             // Display the text.
-            titlePosition.Y -= (float)transitionOffset * 100;
+            titlePosition.Y -= transitionOffset * 100;
             this.DrawString(spriteBatch, "Development", ref titlePosition, Color.White);
             titlePosition.Y += helpFont.LineSpacing;
             this.DrawString(spriteBatch, "Sam Brook", ref titlePosition, textColor);
@@ -119,7 +119,7 @@ namespace RoomRental.Screens
 
         private void DrawString(SpriteBatch spriteBatch, string text, ref Vector2 titlePosition, Color titleColor)
         {
-            titlePosition.X = (float)ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Left + (ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Width - helpFont.MeasureString(text).X) / 2;
+            titlePosition.X = ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Left + (ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Width - helpFont.MeasureString(text).X) / 2;
             spriteBatch.DrawString(this.helpFont,  text, titlePosition, titleColor, Color.Black);
         }
         #endregion

@@ -89,7 +89,7 @@ namespace RoomRental.Screens
             spriteBatch.Begin();
             foreach (IPlayer p in sortedPlayers)
             {
-                spriteBatch.DrawString(font, p.Name.ToString(), titlePosition + new Vector2(spaceNeeded, 0), p.Color, Color.Black);                
+                spriteBatch.DrawString(font, p.Name, titlePosition + new Vector2(spaceNeeded, 0), p.Color, Color.Black);                
                 spriteBatch.DrawString(font, p.Score.ToString(CultureInfo.CurrentCulture), titlePosition, Color.White, Color.Black);
                 titlePosition.Y += 50;
             }

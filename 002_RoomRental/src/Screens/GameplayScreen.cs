@@ -375,11 +375,11 @@ namespace RoomRental.Screens {
 						} else if (score == 0) {
 							this.ScreenManager.PlayEffect("PlaceWall");
 							if (!gameState.CurrentPlayer.Bot) {
-								HumanPlayer p = ((HumanPlayer)gameState.CurrentPlayer);
+								HumanPlayer p = (HumanPlayer)gameState.CurrentPlayer;
 								p.xRotation = xRotation;
 								p.yRotation = yRotation;
-								GamePad.SetVibration(p.PlayerIndex, (gameOptions.SaveInfo as RoomRentalSaveInfo).Vibration,
-									(gameOptions.SaveInfo as RoomRentalSaveInfo).Vibration);
+								GamePad.SetVibration(p.PlayerIndex, gameOptions.SaveInfo.Vibration,
+									gameOptions.SaveInfo.Vibration);
 								vibrationStarted = gameTime.TotalGameTime.TotalMilliseconds;
 							}
 						} else {
@@ -553,10 +553,8 @@ namespace RoomRental.Screens {
 		/// Draws board.
 		/// </summary>
 		private void DrawBoard() {
-			Matrix baseMatrix = Matrix.CreateTranslation(0, -2.1f, 0) *
-				Matrix.CreateRotationY(yRotation) * Matrix.CreateRotationX(xRotation);
-			baseMatrix = Matrix.CreateTranslation(0, -2f, 0) *
-				Matrix.CreateScale(new Vector3((float)gameState.BoardState.Width, 0.1f, (float)gameState.BoardState.Height)) *
+			Matrix baseMatrix = Matrix.CreateTranslation(0, -2f, 0) *
+				Matrix.CreateScale(new Vector3(gameState.BoardState.Width, 0.1f, gameState.BoardState.Height)) *
 				Matrix.CreateRotationY(yRotation) * Matrix.CreateRotationX(xRotation);
 			DrawCube(floorTexture, baseMatrix, Color.Gray, wallVertexDeclaration, wallVertexBuffer);
 
