@@ -250,8 +250,7 @@ namespace RoomRental
                 else
                 {
                     int left = menu2Left + (int)playersFont.MeasureString(string.Format(CultureInfo.CurrentCulture, text, 22)).X;
-                    float rotation;
-                    rotation = gameOptions.PlayerIndex[i] * MathHelper.PiOver2;
+                    float rotation = gameOptions.PlayerIndex[i] * MathHelper.PiOver2;
                     spriteBatch.Draw(playerIndexTexture, new Rectangle(left, 155 + i * widthMenuEntry.GetHeight(this) + widthMenuEntry.GetHeight(this) / 2, 30, 30), null, Color.White, Color.Black, rotation, new Vector2(50, 50), SpriteEffects.None, 0);
                     for (int j = 0; j < SignedInGamer.SignedInGamers.Count; j++)
                     {

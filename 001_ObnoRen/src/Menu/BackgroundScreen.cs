@@ -67,8 +67,6 @@ namespace ObnoRen.Menu
             // whatever its own size.
             Rectangle fullscreen = new Rectangle(0, 0, viewport.Width, viewport.Height);
 
-            byte fade = TransitionAlpha;
-
             spriteBatch.Begin();
 
             // The DarkGray tint multiplies each texel's color, so the background is drawn darker

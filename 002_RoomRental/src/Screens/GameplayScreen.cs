@@ -218,9 +218,9 @@ namespace RoomRental.Screens {
 					IAsyncResult result = AvatarDescription.BeginGetFromGamer(Gamer.SignedInGamers[index], null, null);
 					avatars[i].Description = AvatarDescription.EndGetFromGamer(result);
 					avatars[i].Renderer = new AvatarRenderer(avatars[i].Description);
-					Stream mystream = Gamer.SignedInGamers[index].GetProfile().GetGamerPicture();
-					this.ScreenManager.PlayerTexture[i] = Texture2D.FromStream(this.ScreenManager.GraphicsDevice, mystream);
-					mystream.Close();
+					Stream pictureStream = Gamer.SignedInGamers[index].GetProfile().GetGamerPicture();
+					this.ScreenManager.PlayerTexture[i] = Texture2D.FromStream(this.ScreenManager.GraphicsDevice, pictureStream);
+					pictureStream.Close();
 				}
 				if (!gameState.Players[i].SignedIn) {
 					if (wasSignedIn) {
@@ -480,10 +480,10 @@ namespace RoomRental.Screens {
 
 
 
-				Matrix base1 = Matrix.CreateTranslation(xBorder, 0, yBorder)
+				Matrix avatarBase = Matrix.CreateTranslation(xBorder, 0, yBorder)
 					* Matrix.CreateScale(new Vector3(1.0f, 0.1f, 1.0f))
 					* Matrix.CreateRotationY(yRotation) * Matrix.CreateRotationX(xRotation);
-				DrawCube(floorTexture, base1, gameState.Players[i].Color, wallVertexDeclaration, wallVertexBuffer);
+				DrawCube(floorTexture, avatarBase, gameState.Players[i].Color, wallVertexDeclaration, wallVertexBuffer);
 
 				avatars[i].Renderer.Draw(avatars[i].Animation.BoneTransforms, avatars[i].Animation.Expression);
 				if (!gameState.EndGame) {
