@@ -463,12 +463,6 @@ namespace RoomRental
                             StorageDevice.BeginShowSelector(FoundStorageDevice, "save");
                             success = false;
                         }
-                        catch (GuideAlreadyVisibleException)
-                        {
-                            MessageBoxScreen errorMemory = new MessageBoxScreen(Resources.ErrorMemoryUnit);
-                            ScreenManager.AddScreen(errorMemory, ControllingPlayer);
-                            success = false;
-                        }
                         catch (Exception)
                         {
                             MessageBoxScreen errorMemory = new MessageBoxScreen(Resources.ErrorMemoryUnit);
